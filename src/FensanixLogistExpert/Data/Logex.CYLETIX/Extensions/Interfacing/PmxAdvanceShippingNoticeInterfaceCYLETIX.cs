@@ -196,9 +196,7 @@ namespace Fensanix.Sbo.Logex.CYLETIX.Extensions.Interfacing
                 PmxSerialNumberProvider serialProvider = new PmxSerialNumberProvider(conn);
                 PmxSerialNumberLinkToDocumentProvider serialLinkProvider = new PmxSerialNumberLinkToDocumentProvider(conn);
                 PmxLinkMasterLUIDProvider linkMasterLUIDProvider = new PmxLinkMasterLUIDProvider(conn);
-                Dictionary<string, PmxItemInfo> existingItems = new Dictionary<string, PmxItemInfo>();
-
-                existingItems = itemProvider.GetCachedItemInfoInDictionary(asnInfos.Select(a => a.ItemCode).Distinct().ToList());
+                Dictionary<string, PmxItemInfo> existingItems = itemProvider.GetCachedItemInfoInDictionary(asnInfos.Select(a => a.ItemCode).Distinct().ToList());
 
                 string q1 = SboCommands.GetItemCodeQuantityLineStatusFromPurchaseOrderLines(asnInfos.Select(a => a.BaseEntry).Distinct().ToList(), conn.DbCultureInfo, conn.DbTool);
 
