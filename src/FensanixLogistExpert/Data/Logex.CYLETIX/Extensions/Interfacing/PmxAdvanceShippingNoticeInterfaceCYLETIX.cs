@@ -105,7 +105,6 @@ namespace Fensanix.Sbo.Logex.CYLETIX.Extensions.Interfacing
                 }
 
                 List<PmxAdvanceShippingNoticeInfoCYLETIX> poLineInfos = new List<PmxAdvanceShippingNoticeInfoCYLETIX>();
-                int lineNum = 0;
 
                 while (++i < lines.Length)
                 {
@@ -113,7 +112,6 @@ namespace Fensanix.Sbo.Logex.CYLETIX.Extensions.Interfacing
 
                     try
                     {
-                        lineNum++;
                         PmxAdvanceShippingNoticeInfoCYLETIX asnInfo = new PmxAdvanceShippingNoticeInfoCYLETIX();
 
                         if (string.IsNullOrEmpty(lines[i].Trim()))
