@@ -196,15 +196,15 @@ namespace Fensanix.Sbo.Logex.CYLETIX.Extensions.Interfacing
                 PmxLinkMasterLUIDProvider linkMasterLUIDProvider = new PmxLinkMasterLUIDProvider(conn);
                 Dictionary<string, PmxItemInfo> existingItems = itemProvider.GetCachedItemInfoInDictionary(asnInfos.Select(a => a.ItemCode).Distinct().ToList());
 
-                string q1 = SboCommands.GetItemCodeQuantityLineStatusFromPurchaseOrderLines(asnInfos.Select(a => a.BaseEntry).Distinct().ToList(), conn.DbCultureInfo, conn.DbTool);
+                string poLinesQuery = SboCommands.GetItemCodeQuantityLineStatusFromPurchaseOrderLines(asnInfos.Select(a => a.BaseEntry).Distinct().ToList(), conn.DbCultureInfo, conn.DbTool);
 
                 
                 DataSet dataSet = null;
-                using (ISboRecordset poLinesRS = SboRecordsetHelper.RunQuery(s_log, q1, conn))
+                using (ISboRecordset poLinesRS = SboRecordsetHelper.RunQuery(s_log, poLinesQuery, conn))
                 {
                     if (poLinesRS.RecordCount == 0) // one PO line must be found
                     {
-                        throw new FensanixException(string.Format("No PurchaseOrder lines found. The query was: {0}", q1));
+                        throw new FensanixException(string.Format("No PurchaseOrder lines found. The query was: {0}", poLinesQuery));
                     }
 
                     dataSet = SboRecordsetHelper.ConvertRecordsetToDataSet(s_log, poLinesRS);
