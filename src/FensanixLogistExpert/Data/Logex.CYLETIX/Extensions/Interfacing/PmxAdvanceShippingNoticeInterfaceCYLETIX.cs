@@ -145,7 +145,7 @@ namespace Fensanix.Sbo.Logex.CYLETIX.Extensions.Interfacing
                         asnInfo.BatchNumber = string.IsNullOrEmpty(CSVValues[Defs.Positions.BATCH_LOT_COL_NAME]) ? null : CSVValues[Defs.Positions.BATCH_LOT_COL_NAME];
                         j++;
 
-                        asnInfo.BestBeforeDate = string.IsNullOrEmpty(CSVValues[Defs.Positions.EXPIRY_DATE_COL_NAME]) ? (DateTime?)null : DateTime.ParseExact(CSVValues[Defs.Positions.EXPIRY_DATE_COL_NAME], Defs.DateTimeFormat, null);
+                        asnInfo.BestBeforeDate = string.IsNullOrEmpty(CSVValues[Defs.Positions.EXPIRY_DATE_COL_NAME]) ? null : DateTime.ParseExact(CSVValues[Defs.Positions.EXPIRY_DATE_COL_NAME], Defs.DateTimeFormat, null);
                         j++;
 
                         asnInfo.SerialNumber = CSVValues[Defs.Positions.SERIAL_NUMBER_COL_NAME];
